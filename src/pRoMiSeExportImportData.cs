@@ -96,8 +96,7 @@ namespace pRoMiSe_ExportImportData_Class {
                 pRoMiSe_ManageData_Class.pRoMiSeExportImportDataProcess objManageData =
                     new pRoMiSe_ManageData_Class.pRoMiSeExportImportDataProcess(IPAddress, DBName, LoginRegionID, LoginComputerID, strManageDataDirectory, strCurrentDirectory, maxFileDayInBackupFolder, pRoMiSe_ManageData_Class.ProgramFor.Branch);
 
-                // This calls ListFileDetailInImportFolder, the same call the import listing uses.
-                exportFileList = objManageData.ListFileDetailInImportFolder(LoginRegionID);
+                exportFileList = objManageData.ListFileDetailInExportFolder(LoginRegionID);
 
             }
             catch (Exception ex) {
