@@ -338,14 +338,14 @@ namespace pRoMiSe_ExportImportData_Class {
         } //End Function
 
         /// <summary>
-        /// Wraps a single table as "Members". This renames the caller's table and attaches it to a
-        /// new DataSet; it throws if the table already belongs to another DataSet.
+        /// Wraps a copy of a single table as "Members", so the caller's table stays unchanged.
         /// </summary>
         public static bool DirectImportMemberDataTableToDatabaseAtBranch(MySql.Data.MySqlClient.MySqlConnection importConn, int shopID, System.Data.DataTable dtMemberData, ref string resultCode, string xmlFilePath) {
 
             System.Data.DataSet dsMem = new System.Data.DataSet();
-            dtMemberData.TableName = "Members";
-            dsMem.Tables.Add(dtMemberData);
+            System.Data.DataTable dtTmp = dtMemberData.Copy();
+            dtTmp.TableName = "Members";
+            dsMem.Tables.Add(dtTmp);
 
             return DirectImportMemberDataTableToDatabaseAtBranch(importConn, shopID, dsMem, ref resultCode, xmlFilePath);
 
