@@ -209,7 +209,7 @@ namespace pRoMiSe_ExportImportData_Class {
             resultCode = "";
             return true;
 
-        } //End Function
+        } //ExportData
 
         public static bool ExportDataFromBranch(ref string resultCode, string exportDataType, string xmlFilePath) {
             return ExportData(ref resultCode, exportDataType, xmlFilePath, pRoMiSe_ManageData_Class.ProgramFor.Branch);
@@ -335,7 +335,7 @@ namespace pRoMiSe_ExportImportData_Class {
 
             GlobalUtil.CreateManageDataFolder(strManageDataDirectory);
 
-        } //End Function
+        } //InitialExportImportVariableProperty
 
         /// <summary>
         /// Wraps a copy of a single table as "Members", so the caller's table stays unchanged.
