@@ -7,7 +7,6 @@ namespace pRoMiSe_ExportImportData_Class {
         public static void CreateManageDataFolder(string strPathName) {
 
             string tmpFolderName;
-            string dirChar = System.IO.Path.DirectorySeparatorChar.ToString();
 
             // Each Exists check keeps existing folders untouched, so repeated calls are harmless.
             // A path that cannot be created throws to the caller.

@@ -271,13 +271,11 @@ namespace pRoMiSe_ExportImportData_Class {
 
             xmlProfile = new AMS.Profile.Xml();
 
-            string pRoMiSeSettingPath = xmlFilePath;
-
             // Must run before reading values, so that the file and its nodes exist when GetValue
             // is called.
-            pRoMiSe_ManageData_Class.pRoMiSeExportImportDataProcess.CheckAndCreateXMLSettingConfig(pRoMiSeSettingPath);
+            pRoMiSe_ManageData_Class.pRoMiSeExportImportDataProcess.CheckAndCreateXMLSettingConfig(xmlFilePath);
 
-            xmlProfile.Name = pRoMiSeSettingPath;
+            xmlProfile.Name = xmlFilePath;
 
             IPAddress = xmlProfile.GetValue(GlobalVariable.XML_DATABASENODENAME, "IPAddress", "192.168.0.1").Trim();
             DBName = xmlProfile.GetValue(GlobalVariable.XML_DATABASENODENAME, "DBName", "promise").Trim();
@@ -303,13 +301,12 @@ namespace pRoMiSe_ExportImportData_Class {
             strScheduleExportDataType = xmlProfile.GetValue(GlobalVariable.XML_MANAGEDATANODENAME, "ExportDataType", "");
 
             // A value that is present but all spaces gets past the GetValue default. These checks
-            // apply the defaults again in that case. The null-coalescing never triggers, because
-            // Trim never returns null.
-            if ((IPAddress.Trim() ?? "") == "") {
+            // apply the defaults again in that case.
+            if (IPAddress.Trim() == "") {
                 IPAddress = "192.168.0.1";
             }
 
-            if ((DBName.Trim() ?? "") == "") {
+            if (DBName.Trim() == "") {
                 DBName = "promise";
             }
 
@@ -325,7 +322,7 @@ namespace pRoMiSe_ExportImportData_Class {
             // This fallback ends with a separator, while the GetValue default does not.
             // CreateManageDataFolder adds another separator, giving a doubled separator in the
             // subfolder paths.
-            if ((strManageDataDirectory.Trim() ?? "") == "") {
+            if (strManageDataDirectory.Trim() == "") {
                 strManageDataDirectory = "C:\\pRoMiSeData\\";
             }
 
